@@ -10,6 +10,36 @@ namespace ADF41510
 {
     public partial class Main_Form : Form
     {
+        uint[] Reg = new uint[14];
+        uint[] Rprevious = new uint[14];
+
+        decimal REFin, PFDFreq, RFout, PrescalerInputFrequency, N, INT, FRAC, FRAC1, FRAC2, MOD2, residue, gcd;
+        decimal actualVCOoutput, minimumChargePumpCurrent, minimumBleedCurrent;
+        // MOD1 is the 2^25 fraction scale; MOD2 sits in R4 bits 4 to 27. PFD and reference limits in MHz.
+        const decimal MOD1 = 33554432, MOD2max = 16777215, PFDMax = 250, REFinMax = 800;
+
+        int icpIndex;
+        bool usesPeriodDecimal, protocol, messageShownToUser, SweepActive, HopActive;
+
+        string version = "1.0";
+        string version_date = "13 December 2026";
+
+        SdpBase sdp;
+        SpiSession session;
+        GpioSession g_session;
+        I2cSession isession;
+
+        public Main_Form()
+        {
+            InitializeComponent();
+            ChangePart(null, null);
+        }
+
+        private void CallBuildRegisters(object sender, EventArgs e)
+        {
+            BuildRegisters();
+        }
+
         /// <summary>
         /// Recomputes the PFD, N and the divider fields from the form, packs all 14 register words,
         /// marks changed ones and runs the limit and warning checks. If Autowrite is on, it also
@@ -740,7 +770,19 @@ namespace ADF41510
 
         private void ResetAllBoxes()
         {
-
+            RefFreqBox.Value = 100;
+            RcounterBox.Value = 1;
+            RefDoublerBox.Checked = false;
+            RefD2Box.Checked = false;
+            AutomaticRadio.Checked = true;
+            VCOFreqBox.Value = 5000;
+            ChannelSpacingBox.Value = 10;
+            RSETBox.Value = 5.1M;
+            PhaseValueBox.Value = 0;
+            CLK1DivBox.Value = 1;
+            CLK2DivBox.Value = 1;
+            ReadbackAddressBox.Value = 0;
+            BleedAutosetBox.Checked = true;
         }
 
         private void ChangePart(object sender, System.EventArgs e) //change of part method
