@@ -64,8 +64,7 @@ namespace ADF41510.Tests
         {
             var said = new List<string>();
             var files = new Queue<string>(paths);
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
+            WithTimer(100, timer =>
             {
                 foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList())
                 {
@@ -81,32 +80,22 @@ namespace ADF41510.Tests
                         dialog.Controls.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open").PerformClick();
                     }
                 }
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
+            }, action);
             return said;
         }
 
         /// <summary>Runs the action; after the delay, the tick runs once inside the action's own loop.</summary>
-        public void During(Action action, int delay, Action tick)
+        public void During(Action action, int delay, Action tick) =>
+            WithTimer(delay, timer => { timer.Stop(); tick(); }, action);
+
+        /// <summary>Runs the action with a timer ticking every interval, which its modal loops keep running.</summary>
+        static void WithTimer(int interval, Action<Timer> tick, Action action)
         {
-            var timer = new Timer { Interval = delay };
-            timer.Tick += (s, e) => { timer.Stop(); tick(); };
-            timer.Start();
-            try
+            using (var timer = new Timer { Interval = interval })
             {
+                timer.Tick += (s, e) => tick(timer);
+                timer.Start();
                 action();
-            }
-            finally
-            {
-                timer.Dispose();
             }
         }
 
