@@ -21,11 +21,6 @@ namespace sdpApi1
     public class SdpApiWarnEx : Exception
     {
         public int number;
-
-        public SdpApiWarnEx(int number, string message) : base(message)
-        {
-            this.number = number;
-        }
     }
 
     public class SdpConnector
