@@ -529,6 +529,7 @@ namespace ADF41510
 			this.HSSDDivisionPanel.Controls.Add(this.label6);
 			this.HSSDDivisionPanel.Controls.Add(this.VariableModulusBox);
 			this.HSSDDivisionPanel.Controls.Add(this.label7);
+			this.HSSDDivisionPanel.Controls.Add(this.panel1);
 			this.HSSDDivisionPanel.Controls.Add(this.INTBox);
 			this.HSSDDivisionPanel.Controls.Add(this.FRAC1Label);
 			this.HSSDDivisionPanel.Controls.Add(this.FRAC1Box);
@@ -547,7 +548,6 @@ namespace ADF41510
 			this.HSSDDivisionPanel.Controls.Add(this.RFWarningIcon);
 			this.HSSDDivisionPanel.Controls.Add(this.label10);
 			this.HSSDDivisionPanel.Controls.Add(this.ChannelSpacingBox);
-			this.HSSDDivisionPanel.Controls.Add(this.panel1);
 			this.HSSDDivisionPanel.Controls.Add(this.ActualVCOOutputLabel);
 			this.HSSDDivisionPanel.Controls.Add(this.ActualVCOoutputBox);
 			this.HSSDDivisionPanel.Controls.Add(this.ActualVCOoutputMHzLabel);

@@ -158,7 +158,7 @@ namespace ADF41510
                     manualinput = manualinput + INTBox.Value;
                     N = manualinput;
                     RFout = manualinput * PFDFreq;
-                    VCOFreqBox.Value = RFout;
+                    VCOFreqBox.Value = Math.Min(RFout, VCOFreqBox.Maximum);
 
                     MOD2 = MOD2Box.Value;
                     FRAC1 = FRAC1Box.Value;
@@ -617,6 +617,7 @@ namespace ADF41510
                     // FileName stays empty when the dialog is cancelled, so nothing is read.
                     string[] all_lines = File.ReadAllLines(load_configuration.FileName);
                     LoadControls(TabControl, all_lines);
+                    BuildRegisters();
                 }
 
                 // Close the load dialog

@@ -42,6 +42,16 @@ namespace ADF41510.Tests
                 Assert.Equal("6000", ui.Text("SweepStartBox"));
                 Assert.True(ui.Get<CheckBox>("GPIO3Box").Checked);
                 Assert.Contains("Control NoSuchBox not found. Probably removed. Continuing...", ui.Log);
+
+                // A plan saved in manual mode loads back as it was.
+                ui.Get<RadioButton>("ManualRadio").Checked = true;
+                ui.Num("FRAC2Box").Value = 5;
+                ui.Num("MOD2Box").Value = 100;
+                ui.Key("MOD2Box", Keys.Return);
+                ui.Answer(() => ui.Menu("SaveConfigurationStripMenuItem").PerformClick(), path = NewPath(".txt"));
+                ui.Menu("resetToDefaultValuesToolStripMenuItem").PerformClick();
+                ui.Answer(() => ui.Menu("LoadConfigurationStripMenuItem").PerformClick(), path);
+                Assert.Equal(new[] { "53", "644" }, ui.Words().Skip(3).Take(2));
             }
         }
 

@@ -77,6 +77,11 @@ namespace ADF41510.Tests
                 ui.Num("MOD2Box").Value = 20000;
                 ui.Key("MOD2Box", Keys.Return);
                 Assert.Equal("4E204", ui.Text("R4Box"));
+                // N 400 is past the VCO box's range: R0 still takes it and the RF icon shows.
+                ui.Num("INTBox").Value = 400;
+                ui.Key("INTBox", Keys.Return);
+                Assert.Equal("10001900", ui.Text("R0Box"));
+                Assert.True(ui.Get<PictureBox>("RFWarningIcon").Visible);
             }
         }
 
@@ -140,6 +145,14 @@ namespace ADF41510.Tests
                 Assert.Equal("64", ui.Combo("LockDetectCountBox").Items[0]);
                 ui.Num("VCOFreqBox").Value = 5025;
                 Assert.Equal("8000001", ui.Text("R1Box"));
+
+                ui.Get<RadioButton>("ManualRadio").Checked = true;
+                ui.Num("RcounterBox").Value = 4;
+                ui.Num("INTBox").Value = 400;
+                ui.Key("INTBox", Keys.Return);
+                ui.Menu("resetToDefaultValuesToolStripMenuItem").PerformClick();
+                Assert.Equal(start, ui.Words());
+                Assert.True(ui.Get<RadioButton>("AutomaticRadio").Checked);
             }
         }
 
