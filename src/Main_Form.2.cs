@@ -163,7 +163,7 @@ namespace ADF41510
 
 		/// <summary>
 		/// Registers are written from R13 down to R0, with R0 last. The single-register path in the
-		/// sweep and hop loops also writes R0, but before R1, R3 and R4. Each box's highlight is
+		/// sweep and hop loops also writes R0 last, after R1, R3 and R4. Each box's highlight is
 		/// cleared only after all writes.
 		/// </summary>
 		private void WriteAllButton_Click(object sender, EventArgs e)
@@ -308,10 +308,8 @@ namespace ADF41510
 				{
 					MessageBox.Show("Invalid Stop Frequency input!" + "\n\n" + "Enter numeric values only." + "\n\n" + "Value reset to default.", "Invalid input", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					SweepStopBox.Text = "15010".ToString();
-					// StartFreq = StopFreq + 1 is meant to stop the loop after bad input. On the
-					// start-to-stop path the loop condition is then false. StartFreq is parsed
-					// again on the next step, so only the later failures here keep this effect.
-					StartFreq = StopFreq + 1;
+					// Bad input ends the sweep: neither loop below runs a step.
+					SweepActive = false;
 				}
 				if (StopFreq > 26500)
 				{
@@ -327,7 +325,7 @@ namespace ADF41510
 				{
 					MessageBox.Show("Invalid Start Frequency input!" + "\n\n" + "Enter numeric values only." + "\n\n" + "Value reset to default.", "Invalid input", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					SweepStartBox.Text = "15000".ToString();
-					StartFreq = StopFreq + 1;
+					SweepActive = false;
 				}
 				if (StartFreq < 1000)
 				{
@@ -343,7 +341,7 @@ namespace ADF41510
 				{
 					MessageBox.Show("Invalid Spacing input!" + "\n\n" + "Enter numeric values only." + "\n\n" + "Value reset to default.", "Invalid input", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					SweepSpacingBox.Text = "1".ToString();
-					StartFreq = StopFreq + 1;
+					SweepActive = false;
 				}
 
 				try
@@ -354,7 +352,7 @@ namespace ADF41510
 				{
 					MessageBox.Show("Invalid Delay input!" + "\n\n" + "Enter numeric values only." + "\n\n" + "Value reset to default.", "Invalid input", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					SweepDelayBox.Text = "100".ToString();
-					StartFreq = StopFreq + 1;
+					SweepActive = false;
 				}
 				// Sweep from start to stop or stop to start
 				InitStart = StartFreq;
@@ -384,7 +382,6 @@ namespace ADF41510
 							{
 								WriteAllButton_Click(null, null);
 							}
-							WriteR0Button_Click(null, null);
 							if (FRAC1Box.Value != 0)
 							{
 								WriteR1Button_Click(null, null);
@@ -397,6 +394,7 @@ namespace ADF41510
 							{
 								WriteR4Button_Click(null, null);
 							}
+							WriteR0Button_Click(null, null);
 						}
 						SweepCurrent.Text = StartFreq.ToString("0.000");
 						StartFreq += FreqSpacing;
@@ -465,7 +463,6 @@ namespace ADF41510
 							{
 								WriteAllButton_Click(null, null);
 							}
-							WriteR0Button_Click(null, null);
 							if (FRAC1Box.Value != 0)
 							{
 								WriteR1Button_Click(null, null);
@@ -478,6 +475,7 @@ namespace ADF41510
 							{
 								WriteR4Button_Click(null, null);
 							}
+							WriteR0Button_Click(null, null);
 						}
 						SweepCurrent.Text = StartFreq.ToString("0.000");
 						StartFreq -= FreqSpacing;
@@ -550,6 +548,7 @@ namespace ADF41510
 			{
 				MessageBox.Show("Invalid Start Frequency input!" + "\n\n" + "Enter numeric values only." + "\n\n" + "Value reset to default.", "Invalid input", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				HopFABox.Text = "15000".ToString();
+				FA = 15000;
 			}
 			if (FA < 1000)
 			{
@@ -565,6 +564,7 @@ namespace ADF41510
 			{
 				MessageBox.Show("Invalid Stop Frequency input!" + "\n\n" + "Enter numeric values only." + "\n\n" + "Value reset to default.", "Invalid input", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				HopFBBox.Text = "15100".ToString();
+				FB = 15100;
 			}
 			if (FB > 26500)
 			{
@@ -580,6 +580,7 @@ namespace ADF41510
 			{
 				MessageBox.Show("Invalid Delay input!" + "\n\n" + "Enter numeric values only." + "\n\n" + "Value reset to default.", "Invalid input", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				HopDelayBox.Text = "100".ToString();
+				Delay = 100;
 			}
 			// The first hop frequency is written with the full register set. The loop then
 			// alternates between FA and FB, starting with FB.
@@ -601,7 +602,6 @@ namespace ADF41510
 				}
 				else
 				{
-					WriteR0Button_Click(null, null);
 					if (FRAC1Box.Value != 0)
 					{
 						WriteR1Button_Click(null, null);
@@ -614,6 +614,7 @@ namespace ADF41510
 					{
 						WriteR4Button_Click(null, null);
 					}
+					WriteR0Button_Click(null, null);
 				}
 				HopCurrent.Text = CurrFreq.ToString("0.000");
 				// Same as the sweep: DoEvents lets HopStopButton clear HopActive.

@@ -184,9 +184,8 @@ namespace ADF41510
                 INT = (decimal)((uint)(N));
                 decimal frac_forcalc = N - INT;
                 // Integer-N mode scales the fraction to 2^25 steps. Example: a fraction of 0.5
-                // gives 16777216. Convert.ToUInt32 rounds to nearest with ties to even, so a
-                // fraction close to 1 can give 2^25.
-                FRAC = (decimal)Convert.ToUInt32(frac_forcalc * (decimal)Math.Pow(2, 25));
+                // gives 16777216. The cast truncates, as for FRAC1, so FRAC stays below 2^25.
+                FRAC = (decimal)((uint)(frac_forcalc * (decimal)Math.Pow(2, 25)));
 
                 INTBox.Value = INT;
                 FRAC1Box.Value = FRAC;
@@ -640,6 +639,7 @@ namespace ADF41510
             File.WriteAllText(dump_registers.FileName, ""); // reset the file
             // Only visible registers are written, highest first. {0:X} is not zero-padded, so
             // Reg[8] comes out as "0x8". The R0 line has no trailing newline.
+            if (R13Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "0x" + String.Format("{0:X}", Reg[13]) + "\r\n"); }
             if (R12Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "0x" + String.Format("{0:X}", Reg[12]) + "\r\n"); }
             if (R11Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "0x" + String.Format("{0:X}", Reg[11]) + "\r\n"); }
             if (R10Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "0x" + String.Format("{0:X}", Reg[10]) + "\r\n"); }
@@ -667,6 +667,7 @@ namespace ADF41510
             dump_registers.FileName = "ADF4151x_register_values.txt";
             dump_registers.ShowDialog();
             File.WriteAllText(dump_registers.FileName, ""); // reset the file
+            if (R13Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "R13: 0x" + String.Format("{0:X}", Reg[13]) + "\r\n"); }
             if (R12Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "R12: 0x" + String.Format("{0:X}", Reg[12]) + "\r\n"); }
             if (R11Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "R11: 0x" + String.Format("{0:X}", Reg[11]) + "\r\n"); }
             if (R10Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "R10: 0x" + String.Format("{0:X}", Reg[10]) + "\r\n"); }

@@ -66,7 +66,7 @@ namespace ADF41510.Tests
                 ui.Answer(() => ui.Menu("dumpRawHexValueswithRegisterNumberToolStripMenuItem").PerformClick(), numbered);
                 Assert.Equal(new[] { "Success.\r\n\r\nRegister values dumped." }, said);
                 var words = ui.Words();
-                var highestFirst = Enumerable.Range(0, 13).Reverse();
+                var highestFirst = Enumerable.Range(0, 14).Reverse();
                 Assert.Equal(string.Join("\r\n", highestFirst.Select(i => "0x" + words[i])), File.ReadAllText(raw));
                 Assert.Equal(string.Join("\r\n", highestFirst.Select(i => "R" + i + ": 0x" + words[i])), File.ReadAllText(numbered));
             }

@@ -52,8 +52,11 @@ namespace ADF41510.Tests
                 ui.Page(2);
                 Plan(ui, "SweepStartBox", "5000", "SweepStopBox", "5001", "SweepDelayBox", "20");
                 ui.Get<CheckBox>("RepeatSweepBox").Checked = true;
-                ui.During(() => ui.Click("SweepStartButton"), 500, () => ui.Click("SweepStopButton"));
-                // Each pass writes every register at its first point.
+                // Each pass writes every register at its first point; the sweep is stopped after three.
+                Ui.WithTimer(10, timer =>
+                {
+                    if (Regex.Matches(ui.Log, "Writing R13").Count >= 3) ui.Click("SweepStopButton");
+                }, () => ui.Click("SweepStartButton"));
                 Assert.True(Regex.Matches(ui.Log, "Writing R13").Count >= 3);
             }
         }
@@ -64,11 +67,12 @@ namespace ADF41510.Tests
             using (var ui = new Ui())
             {
                 ui.Page(2);
-                Plan(ui, "SweepSpacingBox", "one");
-                var said = ui.Answer(() => ui.Click("SweepStartButton"));
+                Plan(ui, "SweepStartBox", "6003", "SweepStopBox", "6000", "SweepSpacingBox", "one");
+                var said = ui.Answer(() => ui.During(() => ui.Click("SweepStartButton"), 300, () => ui.Click("SweepStopButton")));
                 Assert.Equal(new[] { "Invalid Spacing input!\n\nEnter numeric values only.\n\nValue reset to default." }, said);
                 Assert.Equal("1", ui.Text("SweepSpacingBox"));
                 Assert.Equal("", ui.Text("SweepCurrent"));
+                Assert.DoesNotContain("Writing", ui.Log);
             }
         }
 
@@ -85,6 +89,13 @@ namespace ADF41510.Tests
                 Assert.True(Regex.Matches(ui.Log, "0x10000320 written").Count >= 2);
                 Assert.Matches("^5[01]00.000$", ui.Text("HopCurrent"));
                 Assert.True(ui.Get<Button>("HopStartButton").Enabled && !ui.Get<Button>("HopStopButton").Enabled);
+                // Each point writes R0 last.
+                Assert.Matches("0x100003[23]0 written to device.$", ui.Log);
+
+                // A bad FB hops to its default, 15100 MHz (INT 151).
+                Plan(ui, "HopFBBox", "x");
+                ui.Answer(() => ui.During(() => ui.Click("HopStartButton"), 300, () => ui.Click("HopStopButton")));
+                Assert.Contains("0x10000970 written", ui.Log);
             }
         }
     }

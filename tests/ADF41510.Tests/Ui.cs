@@ -89,7 +89,7 @@ namespace ADF41510.Tests
             WithTimer(delay, timer => { timer.Stop(); tick(); }, action);
 
         /// <summary>Runs the action with a timer ticking every interval, which its modal loops keep running.</summary>
-        static void WithTimer(int interval, Action<Timer> tick, Action action)
+        public static void WithTimer(int interval, Action<Timer> tick, Action action)
         {
             using (var timer = new Timer { Interval = interval })
             {
