@@ -240,22 +240,22 @@ namespace ADF41510
 		}
 
 		/// <summary>
-		/// Writes R4, R3 and R1 only when their values are non-zero, then R5 between charge pump
-		/// down and normal operation, and R0 last.
+		/// Writes R4, R3 and R1 only when their values are non-zero or their words changed since they
+		/// were written, then R5 between charge pump down and normal operation, and R0 last.
 		/// </summary>
 		private void FreqUpdateButton_Click(object sender, EventArgs e)
 		{
 			// Quickly write registers for freq update
 
-			if (MOD2Box.Value != 0)
+			if (MOD2Box.Value != 0 | R4Box.BackColor == Color.LightGreen)
 			{
 				WriteR4Button_Click(null, null);
 			}
-			if (FRAC2Box.Value != 0)
+			if (FRAC2Box.Value != 0 | R3Box.BackColor == Color.LightGreen)
 			{
 				WriteR3Button_Click(null, null);
 			}
-			if (FRAC1Box.Value != 0)
+			if (FRAC1Box.Value != 0 | R1Box.BackColor == Color.LightGreen)
 			{
 				WriteR1Button_Click(null, null);
 			}
@@ -376,21 +376,21 @@ namespace ADF41510
 						else
 						{
 							// The first point of a sweep writes every register; after that only R0
-							// and the non-zero fractional registers change, which keeps each step
-							// short.
+							// and the fractional registers that are non-zero or changed since they
+							// were written, which keeps each step short.
 							if (StartFreq == InitStart)
 							{
 								WriteAllButton_Click(null, null);
 							}
-							if (FRAC1Box.Value != 0)
+							if (FRAC1Box.Value != 0 | R1Box.BackColor == Color.LightGreen)
 							{
 								WriteR1Button_Click(null, null);
 							}
-							if (FRAC2Box.Value != 0)
+							if (FRAC2Box.Value != 0 | R3Box.BackColor == Color.LightGreen)
 							{
 								WriteR3Button_Click(null, null);
 							}
-							if (MOD2Box.Value != 0)
+							if (MOD2Box.Value != 0 | R4Box.BackColor == Color.LightGreen)
 							{
 								WriteR4Button_Click(null, null);
 							}
@@ -463,15 +463,15 @@ namespace ADF41510
 							{
 								WriteAllButton_Click(null, null);
 							}
-							if (FRAC1Box.Value != 0)
+							if (FRAC1Box.Value != 0 | R1Box.BackColor == Color.LightGreen)
 							{
 								WriteR1Button_Click(null, null);
 							}
-							if (FRAC2Box.Value != 0)
+							if (FRAC2Box.Value != 0 | R3Box.BackColor == Color.LightGreen)
 							{
 								WriteR3Button_Click(null, null);
 							}
-							if (MOD2Box.Value != 0)
+							if (MOD2Box.Value != 0 | R4Box.BackColor == Color.LightGreen)
 							{
 								WriteR4Button_Click(null, null);
 							}
@@ -479,7 +479,8 @@ namespace ADF41510
 						}
 						SweepCurrent.Text = StartFreq.ToString("0.000");
 						StartFreq -= FreqSpacing;
-						progress_perc = (int)((((StartFreq - InitStart)) / (((StopFreq - InitStart)))) * 100);
+						// A sweep whose start equals its stop is complete after its one step.
+						progress_perc = StopFreq == InitStart ? 100 : (int)((((StartFreq - InitStart)) / (((StopFreq - InitStart)))) * 100);
 						progress_perc = progress_perc > 100 ? 100 : progress_perc;
 						SweepProgress.Value = progress_perc;
 						SweepPercentage.Text = progress_perc.ToString() + "%";
@@ -602,15 +603,15 @@ namespace ADF41510
 				}
 				else
 				{
-					if (FRAC1Box.Value != 0)
+					if (FRAC1Box.Value != 0 | R1Box.BackColor == Color.LightGreen)
 					{
 						WriteR1Button_Click(null, null);
 					}
-					if (FRAC2Box.Value != 0)
+					if (FRAC2Box.Value != 0 | R3Box.BackColor == Color.LightGreen)
 					{
 						WriteR3Button_Click(null, null);
 					}
-					if (MOD2Box.Value != 0)
+					if (MOD2Box.Value != 0 | R4Box.BackColor == Color.LightGreen)
 					{
 						WriteR4Button_Click(null, null);
 					}
@@ -1140,8 +1141,8 @@ namespace ADF41510
 			//set a default just in case none are set here
 			else
 			{
-				VCOFreqBox.DecimalPlaces = 18;
-				ChannelSpacingBox.DecimalPlaces = 18;
+				VCOFreqBox.DecimalPlaces = 6;
+				ChannelSpacingBox.DecimalPlaces = 6;
 				SixDecimalPlaces.Checked = true;
 			}
 		}

@@ -200,9 +200,7 @@ namespace ADF41510
 
         private void PhaseValueBox_KeyUp(object sender, EventArgs e)
         {
-            // Reruns the full RSET recalculation, which also resets the charge-pump choice to
-            // index 7 and rebuilds the registers.
-            RSETBox_ValueChanged(null, null);
+            BuildRegisters();
         }
 
         private void label80_Click(object sender, EventArgs e)

@@ -189,8 +189,8 @@ namespace ADF41510
 
                 INTBox.Value = INT;
                 FRAC1Box.Value = FRAC;
+                actualVCOoutput = Math.Round((INT + FRAC / MOD1) * PFDFreq, 9, MidpointRounding.AwayFromZero);
             }
-            // actualVCOoutput is assigned only in the dual-modulus branch.
             ActualVCOoutputBox.Text = actualVCOoutput.ToString("0.#######################");
             // Positive error means the synthesized frequency is above the requested one.
             VCOOutputFrequencyErrorBox.Text = (actualVCOoutput - VCOFreqBox.Value).ToString("0.#######################");
@@ -554,6 +554,10 @@ namespace ADF41510
             {
                 // Close SDP and update text box
                 sdp.Unlock();
+                ConnectDeviceButton.Enabled = true;
+                DeviceConnectionStatus.Text = "SDP board not connected.";
+                DeviceConnectionStatus.ForeColor = SystemColors.ControlText;
+                protocol = false;
                 MessageBox.Show("SDP connection failed");
                 log("SDP connection failed.");
             }
@@ -588,7 +592,7 @@ namespace ADF41510
             if (ADF41513.Checked) { device_name = "ADF41510"; }
             save_configuration.FileName = device_name + "_software_settings_v" + version + ".txt";
 
-            save_configuration.ShowDialog();
+            if (save_configuration.ShowDialog() != DialogResult.OK) { save_configuration.Dispose(); return; }
             File.WriteAllText(save_configuration.FileName, ""); // reset the file
 
             // Call the recursive save method on all the control groups
@@ -635,7 +639,7 @@ namespace ADF41510
             dump_registers.Filter = "txt files (*.txt)|*.txt|All files (*.*)|*.*";
             dump_registers.Title = "Dump raw register values";
             dump_registers.FileName = "ADF4151x_register_values.txt";
-            dump_registers.ShowDialog();
+            if (dump_registers.ShowDialog() != DialogResult.OK) { dump_registers.Dispose(); return; }
             File.WriteAllText(dump_registers.FileName, ""); // reset the file
             // Only visible registers are written, highest first. {0:X} is not zero-padded, so
             // Reg[8] comes out as "0x8". The R0 line has no trailing newline.
@@ -665,7 +669,7 @@ namespace ADF41510
             dump_registers.Filter = "txt files (*.txt)|*.txt|All files (*.*)|*.*";
             dump_registers.Title = "Dump raw register values with register number";
             dump_registers.FileName = "ADF4151x_register_values.txt";
-            dump_registers.ShowDialog();
+            if (dump_registers.ShowDialog() != DialogResult.OK) { dump_registers.Dispose(); return; }
             File.WriteAllText(dump_registers.FileName, ""); // reset the file
             if (R13Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "R13: 0x" + String.Format("{0:X}", Reg[13]) + "\r\n"); }
             if (R12Box.Visible == true) { File.AppendAllText(dump_registers.FileName, "R12: 0x" + String.Format("{0:X}", Reg[12]) + "\r\n"); }

@@ -73,9 +73,13 @@ namespace ADF41510.Tests
         {
             using (var ui = new Ui(connect: true))
             {
+                ui.Num("VCOFreqBox").Value = 5025;
+                ui.Click("WriteAllButton");
+                // At 5000 FRAC1 falls to 0, and R1 is written for it.
+                ui.Num("VCOFreqBox").Value = 5000;
                 ui.Raise("RALDARENLogo", "OnDoubleClick", EventArgs.Empty);
                 ui.Click("FreqUpdateButton");
-                Assert.Equal(new[] { "27104", "6000011C", "4E010015", "6000000C", "10000320" }, Written(ui.Log));
+                Assert.Equal(new[] { "27104", "1", "6000011C", "4E010015", "6000000C", "10000320" }, Written(ui.Log).Skip(14));
             }
         }
 

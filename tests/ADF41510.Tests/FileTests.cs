@@ -28,6 +28,8 @@ namespace ADF41510.Tests
                 ui.Get<CheckBox>("GPIO3Box").Checked = true;
                 var words = ui.Words();
 
+                ui.Answer(() => ui.Menu("SaveConfigurationStripMenuItem").PerformClick(), (string)null);
+                Assert.DoesNotContain("saved", ui.Log);
                 ui.Answer(() => ui.Menu("SaveConfigurationStripMenuItem").PerformClick(), path);
                 Assert.Contains("ComboBox: LockDetectCountBox.SelectedIndex = 3", File.ReadAllLines(path));
                 ui.Menu("resetToDefaultValuesToolStripMenuItem").PerformClick();
@@ -62,6 +64,12 @@ namespace ADF41510.Tests
             {
                 var raw = NewPath(".txt");
                 var numbered = NewPath(".txt");
+                // Cancelled dumps write and report nothing.
+                Assert.Empty(ui.Answer(() =>
+                {
+                    ui.Menu("dumpRawHexValuesinDescendingOrderToolStripMenuItem").PerformClick();
+                    ui.Menu("dumpRawHexValueswithRegisterNumberToolStripMenuItem").PerformClick();
+                }, null, null));
                 var said = ui.Answer(() => ui.Menu("dumpRawHexValuesinDescendingOrderToolStripMenuItem").PerformClick(), raw);
                 ui.Answer(() => ui.Menu("dumpRawHexValueswithRegisterNumberToolStripMenuItem").PerformClick(), numbered);
                 Assert.Equal(new[] { "Success.\r\n\r\nRegister values dumped." }, said);

@@ -103,6 +103,7 @@ namespace ADF41510.Tests
                 ui.Num("VCOFreqBox").Value = 5025;
                 Assert.Equal(8388608m, ui.Num("FRAC1Box").Value);
                 Assert.Equal("8000001", ui.Text("R1Box"));
+                Assert.Equal("5025", ui.Text("ActualVCOoutputBox"));
                 ui.Num("VCOFreqBox").Value = 5099.999999m;
                 Assert.Equal(33554431m, ui.Num("FRAC1Box").Value);
             }

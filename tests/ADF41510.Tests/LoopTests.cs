@@ -27,6 +27,8 @@ namespace ADF41510.Tests
                 Plan(ui, "SweepStartBox", "5003", "SweepStopBox", "5000");
                 ui.Click("SweepStartButton");
                 Assert.Equal(5000m, ui.Num("VCOFreqBox").Value);
+                // FRAC1 fell to 0 at 5000, and R1 was written for it.
+                Assert.Equal("Control", ui.Get<Control>("R1Box").BackColor.Name);
 
                 // Ten 100 ms steps; a quarter second in, a few are done and a second or two is left.
                 Plan(ui, "SweepStartBox", "5000", "SweepStopBox", "5010", "SweepDelayBox", "100");

@@ -57,7 +57,7 @@ namespace ADF41510.Tests
             items.OfType<ToolStripMenuItem>().SelectMany(i => new[] { i }.Concat(Items(i.DropDownItems)));
 
         /// <summary>
-        /// Runs the action and answers each dialog it opens: a file dialog with the next of the paths, a
+        /// Runs the action and answers each dialog it opens: a file dialog with the next of the paths (null cancels it), a
         /// message box with OK. Returns the texts of the message boxes.
         /// </summary>
         public List<string> Answer(Action action, params string[] paths)
@@ -76,8 +76,9 @@ namespace ADF41510.Tests
                     }
                     else
                     {
-                        dialog.Controls.OfType<ComboBox>().Last(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = files.Dequeue();
-                        dialog.Controls.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+                        var file = files.Dequeue();
+                        if (file != null) dialog.Controls.OfType<ComboBox>().Last(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                        dialog.Controls.OfType<Button>().Single(b => file == null ? b.Text == "Cancel" : b.Text == "Save" || b.Text == "Open").PerformClick();
                     }
                 }
             }, action);
